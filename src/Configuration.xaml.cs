@@ -330,8 +330,7 @@ namespace Talmevel.Recorder
                                        : null;
 
                 var newDirectory = ShowFolderBrowser(startingDirectory);
-                // A cancelled dialog returns the starting path or an empty string, so the text box
-                // keeps its old value in that case.
+                // A cancelled dialog returns null, so the text box keeps its old value in that case.
                 if (!string.IsNullOrEmpty(newDirectory))
                 {
                     // this is not saved until the user presses save
@@ -358,9 +357,11 @@ namespace Talmevel.Recorder
             }
 
             folderBrowserDialog.RootFolder = Environment.SpecialFolder.MyComputer;
-            // The dialog result is ignored; SelectedPath is read whether the user confirmed or
-            // cancelled.
-            folderBrowserDialog.ShowDialog();
+            // Only a confirmed choice is returned; a cancelled dialog returns null.
+            if (folderBrowserDialog.ShowDialog() != DialogResult.OK)
+            {
+                return null;
+            }
 
             return folderBrowserDialog.SelectedPath;
         }
@@ -431,12 +432,9 @@ namespace Talmevel.Recorder
         {
             Talmevel.Recorder.Properties.Settings.Default.Reload();
             Talmevel.Recorder.Properties.Common.Default.Reload();
-            // SystemSettings is only reloaded when the recorder is installed, matching the only
-            // case where this page shows or saves them.
-            if (Talmevel.Recorder.Common.IsRecorderInstalled())
-            {
-                Talmevel.Recorder.Properties.SystemSettings.Default.Reload();
-            }
+            // SystemSettings is reloaded in both modes, since the page changes it in both (a
+            // resolution click writes it at once).
+            Talmevel.Recorder.Properties.SystemSettings.Default.Reload();
         }
 
         /// <summary>
