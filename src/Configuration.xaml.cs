@@ -277,8 +277,9 @@ namespace Talmevel.Recorder
                 SystemSettingsDirty = false;
                 NonElevateSystemSettingsDirty = false;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Logger.LogSafe(EventDefinition.Configuration_Loaded_Exception, ex);
             }
         }
 
@@ -349,21 +350,22 @@ namespace Talmevel.Recorder
 
         private string ShowFolderBrowser(string initialPath)
         {
-            FolderBrowserDialog folderBrowserDialog = new FolderBrowserDialog();
-
-            if (!string.IsNullOrEmpty(initialPath))
+            using (FolderBrowserDialog folderBrowserDialog = new FolderBrowserDialog())
             {
-                folderBrowserDialog.SelectedPath = initialPath;
-            }
+                if (!string.IsNullOrEmpty(initialPath))
+                {
+                    folderBrowserDialog.SelectedPath = initialPath;
+                }
 
-            folderBrowserDialog.RootFolder = Environment.SpecialFolder.MyComputer;
-            // Only a confirmed choice is returned; a cancelled dialog returns null.
-            if (folderBrowserDialog.ShowDialog() != DialogResult.OK)
-            {
-                return null;
-            }
+                folderBrowserDialog.RootFolder = Environment.SpecialFolder.MyComputer;
+                // Only a confirmed choice is returned; a cancelled dialog returns null.
+                if (folderBrowserDialog.ShowDialog() != DialogResult.OK)
+                {
+                    return null;
+                }
 
-            return folderBrowserDialog.SelectedPath;
+                return folderBrowserDialog.SelectedPath;
+            }
         }
 
         /// <summary>
@@ -388,9 +390,9 @@ namespace Talmevel.Recorder
                     Recorder.Properties.Resources.Configuration_RecordingDirectoryDeniedList + "\"" + directoryGlobResult.DeniedList + "\"";
                 // UI Server limits error message length to 255 characters
                 var errorMessage = Recorder.Properties.Resources.Configuration_InvalidRecordingDirectory + ". " + listMessage;
-                // Example: a 300-character message is shown as its first 255 characters plus
+                // Example: a 300-character message is shown as its first 252 characters plus
                 // "...", while the tooltip keeps all 300.
-                m_SystemSettingsError.Text = errorMessage.Length > 255 ? errorMessage.Substring(0, 255) + "..." : errorMessage;
+                m_SystemSettingsError.Text = errorMessage.Length > 255 ? errorMessage.Substring(0, 252) + "..." : errorMessage;
                 m_SystemSettingsError.ToolTip = errorMessage;
                 recordingPathValid = false;
             }
@@ -571,8 +573,10 @@ namespace Talmevel.Recorder
                     ((App.Instance.MainWindow as MainWindow)).SetTab(ManagerTab.CreateRecording);
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Logger.LogSafe(EventDefinition.Configuration_UpdateSettings_Exception, ex);
+                m_SystemSettingsError.Text = Talmevel.Recorder.Properties.Resources.Configuration_FailToSetSystemSettings;
             }
         }
 

@@ -8,6 +8,8 @@ namespace Talmevel.Log.Application
         Recorder_RecordingDirectoryValidationArticle_URLClickOpenException,
         Configuration_ChooseRecordingDir_Exception,
         Configuration_GetSkypeFolderFromRegistry,
-        Configuration_GetGoToMeetingFolderFromRegistry
+        Configuration_GetGoToMeetingFolderFromRegistry,
+        Configuration_Loaded_Exception,
+        Configuration_UpdateSettings_Exception
     }
 }

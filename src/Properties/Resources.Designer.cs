@@ -56,7 +56,7 @@ namespace Talmevel.Recorder.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to The settings could not be saved: changing them needs administrator rights..
+        ///   Looks up a localized string similar to The settings could not be saved..
         /// </summary>
         internal static string Configuration_FailToSetSystemSettings {
             get {
