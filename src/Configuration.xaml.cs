@@ -482,7 +482,7 @@ namespace Talmevel.Recorder
                     // when the later system save fails.
                     Common.SetRecordingFolder(m_dataDir.Text, true);
 
-                    bool sucessfulToSettings = true;
+                    bool successfulToSettings = true;
 
                     // Only Save (not Apply) writes watch folders and asks for elevation; Apply
                     // leaves the system settings dirty if nothing else clears them.
@@ -521,14 +521,14 @@ namespace Talmevel.Recorder
                         
                         if (!SystemSettings.Default.ElevateAndSave())
                         {
-                            sucessfulToSettings = false;
+                            successfulToSettings = false;
                             m_SystemSettingsError.Text = Talmevel.Recorder.Properties.Resources.Configuration_FailToSetSystemSettings;
                         }
                     }
 
                     // On failure the dirty flags stay set so Save remains enabled and the error
                     // text stays visible.
-                    if (sucessfulToSettings)
+                    if (successfulToSettings)
                     { 
                         SystemSettingsDirty = false;
                         NonElevateSystemSettingsDirty = false;
@@ -821,7 +821,7 @@ namespace Talmevel.Recorder
         /// <returns>The registry value for Skype's upload path, or null if it does not exist</returns>
         private string GetSkypeFolderFromRegistry()
         {
-            string skypRouteFolder = null;
+            string skypeRouteFolder = null;
 
             try
             {
@@ -836,14 +836,14 @@ namespace Talmevel.Recorder
                             // Turns the full key name into a path relative to the Office key, e.g.
                             // "HKEY_CURRENT_USER\SOFTWARE\Microsoft\Office\16.0\Lync" becomes
                             // "16.0\Lync\Recording".
-                            string sytemAbsolutePath = $"{skypeRegKeyPath.Substring(officeKey.Name.Length + 1)}\\{recordingRegKey}";
-                            string skypeFolder = GetStringValueFromRegistry(officeKey, sytemAbsolutePath, recordingRegKeyValue);
+                            string recordingKeyPath = $"{skypeRegKeyPath.Substring(officeKey.Name.Length + 1)}\\{recordingRegKey}";
+                            string skypeFolder = GetStringValueFromRegistry(officeKey, recordingKeyPath, recordingRegKeyValue);
 
                             // The first key with a non-empty value wins; order follows the
                             // registry enumeration in GetAllKeyPathsByName.
                             if (!string.IsNullOrEmpty(skypeFolder))
                             {
-                                skypRouteFolder = skypeFolder;
+                                skypeRouteFolder = skypeFolder;
                                 break;
                             }
                         }
@@ -855,7 +855,7 @@ namespace Talmevel.Recorder
                 Logger.LogSafe(EventDefinition.Configuration_GetSkypeFolderFromRegistry, ex);
             }
 
-            return skypRouteFolder;
+            return skypeRouteFolder;
         }
 
         /// <summary>
