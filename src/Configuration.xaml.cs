@@ -95,9 +95,7 @@ namespace Talmevel.Recorder
             set {
                 if (IsLoaded)
                 {                 
-                    // IsLoaded is already true inside this branch, so the flag simply takes the
-                    // assigned value.
-                    m_bSystemSettingsDirty = value && IsLoaded;
+                    m_bSystemSettingsDirty = value;
                     UpdateSettingsDirty();
                 }
             }
@@ -112,7 +110,7 @@ namespace Talmevel.Recorder
             set {
                 if (IsLoaded)
                 {                  
-                    m_bNormalSettingsDirty = value && IsLoaded;
+                    m_bNormalSettingsDirty = value;
                     UpdateSettingsDirty();
                 }
             }
@@ -127,7 +125,7 @@ namespace Talmevel.Recorder
             set {
                 if (IsLoaded)
                 {                   
-                    m_bNonElevateSystemSettingsDirty = value && IsLoaded;
+                    m_bNonElevateSystemSettingsDirty = value;
                     UpdateSettingsDirty();
                 }
             }
@@ -423,7 +421,7 @@ namespace Talmevel.Recorder
                 m_dataDir.Text = Common.GetRecordingFolder();
                 ResetSettings();                
                 
-                ((App.Instance.MainWindow as MainWindow)).SetTab(ManagerTab.CreateRecording);                
+                (App.Instance.MainWindow as MainWindow).SetTab(ManagerTab.CreateRecording);                
             }
             catch (Exception)
             {
@@ -570,7 +568,7 @@ namespace Talmevel.Recorder
                 // remaining dirty flag keeps the user here to see the error.
                 if (!this.NormalSettingsDirty && !this.SystemSettingsDirty && !this.NonElevateSystemSettingsDirty)
                 {                  
-                    ((App.Instance.MainWindow as MainWindow)).SetTab(ManagerTab.CreateRecording);
+                    (App.Instance.MainWindow as MainWindow).SetTab(ManagerTab.CreateRecording);
                 }
             }
             catch (Exception ex)
