@@ -2,20 +2,12 @@ using Talmevel.LoggerLib;
 using Talmevel.Log.Application;
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Controls.Primitives;
-using System.Windows.Documents;
-using System.Windows.Media.Animation;
 using Microsoft.Win32;
-using System.Xml.Serialization;
 using System.Diagnostics;
-using System.ServiceProcess;
-using System.Security.Principal;
 using Talmevel.Recorder.Properties;
 using System.Windows.Forms;
-using Talmevel.Client.Recorder.ApiClient.RestObjects;
 
 namespace Talmevel.Recorder
 {    
